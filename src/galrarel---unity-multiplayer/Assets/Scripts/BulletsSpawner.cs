@@ -28,6 +28,7 @@ public class BulletsSpawner : NetworkBehaviour
     {
         GameObject bullet = Instantiate(BullerPrefab, transform.position, transform.rotation);
         bullet.GetComponent<Rigidbody>().velocity = transform.forward * speed;
+        bullet.GetComponent<NetworkObject>().Spawn();
         
         
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Steamworks;
 using Unity.Netcode;
 using UnityEngine;
@@ -6,6 +7,8 @@ public class PlayerLobbyControl : MonoBehaviour
 {
    public void KickPlayer()
     {
-      
+        var lobby = LobbySaver.instance.CurrentLobby;
+        if (lobby?.IsOwnedBy(SteamClient.SteamId) != true) return;
+        lobby.Value.SendChatString("/kick " + lobby.Value.Members.ElementAt(transform.GetSiblingIndex()).Id);
     }
 }

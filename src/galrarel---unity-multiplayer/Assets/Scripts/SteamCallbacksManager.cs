@@ -42,6 +42,7 @@ public class SteamCallbacksManager : MonoBehaviour
         
         SteamMatchmaking.OnLobbyGameCreated += LobbyGameCreated;
         SteamFriends.OnGameLobbyJoinRequested += OnGameLobbyJoinRequested;
+        SteamMatchmaking.OnChatMessage += OnChatMessage;
     }
     private void loaded(ulong clientId, string sceneName, LoadSceneMode loadSceneMode, AsyncOperation asyncOperation)
     {
@@ -53,6 +54,7 @@ public class SteamCallbacksManager : MonoBehaviour
         SteamMatchmaking.OnLobbyEntered -= OnLobbyEntered;
         SteamMatchmaking.OnLobbyGameCreated -= LobbyGameCreated;
         SteamFriends.OnGameLobbyJoinRequested -= OnGameLobbyJoinRequested;
+        SteamMatchmaking.OnChatMessage -= OnChatMessage;
         if (NetworkManager.Singleton.SceneManager == null) return;
         NetworkManager.Singleton.SceneManager.OnLoad -= loaded;
     }
@@ -107,6 +109,7 @@ public class SteamCallbacksManager : MonoBehaviour
     }
    public void StartLobbyServer()
     {
+        NetworkManager.Singleton.SceneManager.OnLoad += loaded;
         NetworkManager.Singleton.SceneManager.LoadScene("GamePlay", LoadSceneMode.Single);
         InLobbyMenu.SetActive(false);
 
@@ -154,6 +157,10 @@ public class SteamCallbacksManager : MonoBehaviour
         JoinLobby(lobby, id);
         LobbySaver.instance.CurrentLobby?.SetMemberData("Name","PlayerOne");
 
+    }
+    void OnChatMessage(Lobby lobby, Friend friend, string msg)
+    {
+        if (lobby.IsOwnedBy(friend.Id) && msg == "/kick " + SteamClient.SteamId) LeaveLobby();
     }
     void OnLobbyEntered(Lobby lobby)
     {
