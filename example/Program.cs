@@ -13,6 +13,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 SteamAccount.Local = new SteamAccount { Name = args.Length > 0 ? args[0] : "Player" };
+var others = new Dictionary<string, SteamAccount>();
 
 GameObject Make(string name, GameObject parent = null, params Type[] components)
 {
@@ -21,16 +22,16 @@ GameObject Make(string name, GameObject parent = null, params Type[] components)
     return g;
 }
 T Add<T>(string name, GameObject parent = null) => Make(name, parent, typeof(T)).GetComponent<T>();
-void Set<T>(GameObject g, params object[] fields)
+void Set(object c, params object[] fields)
 {
-    for (int i = 0; i < fields.Length; i += 2) typeof(T).GetField((string)fields[i], Engine.Members).SetValue(g.GetComponent<T>(), fields[i + 1]);
+    for (int i = 0; i < fields.Length; i += 2) c.GetType().GetField((string)fields[i], Engine.Members).SetValue(c, fields[i + 1]);
 }
 
 var bullet = Make("Bullet", null, typeof(NetworkObject), typeof(Rigidbody), typeof(BulletScript));
 var player = Make("Player", null, typeof(CharacterController), typeof(NetworkObject), typeof(PlayerScript), typeof(BulletsSpawner), typeof(networrrrrrk));
-Set<PlayerScript>(player, "myCamera", Add<CinemachineFreeLook>("FreeLook", player));
-Set<BulletsSpawner>(player, "BullerPrefab", bullet);
-var lobbyPlayer = Make("LobbyPlayer", null, typeof(PlayerLobbyControl));
+Set(player.GetComponent<PlayerScript>(), "myCamera", Add<CinemachineFreeLook>("FreeLook", player));
+Set(player.GetComponent<BulletsSpawner>(), "BullerPrefab", bullet);
+var lobbyPlayer = Add<PlayerLobbyControl>("LobbyPlayer").gameObject;
 var message = Add<TextMeshProUGUI>("Message").gameObject;
 Engine.roots.Clear(); // prefabs: outside any scene
 
@@ -40,29 +41,29 @@ Engine.buildScene = scene =>
     if (scene == "Boot")
     {
         Make("NetworkManager", null, typeof(NetworkManager), typeof(FacepunchTransport));
-        Make("LobbySaver", null, typeof(LobbySaver));
-        Set<SceneLoaderManager>(Make("SceneLoaderManager", null, typeof(SceneLoaderManager), typeof(NetworkObject)), "playerReference", player);
+        Add<LobbySaver>("LobbySaver");
+        Set(Make("SceneLoaderManager", null, typeof(SceneLoaderManager), typeof(NetworkObject)).GetComponent<SceneLoaderManager>(), "playerReference", player);
     }
     else if (scene == "MainMenu")
     {
-        Make("EventSystem", null, typeof(EventSystem));
+        Add<EventSystem>("EventSystem");
         var mainMenu = Make("MainMenu");
         var inLobbyMenu = Make("InLobbyMenu");
         inLobbyMenu.SetActive(false);
-        Set<SteamCallbacksManager>(Make("SteamCallbacksManager", null, typeof(SteamCallbacksManager)),
+        Set(Add<SteamCallbacksManager>("SteamCallbacksManager"),
             "LobbyIDText", Add<TextMeshProUGUI>("LobbyIDText", inLobbyMenu), "LobbyIdInputField", Add<TMP_InputField>("LobbyIdInputField", mainMenu),
             "MainMenu", mainMenu, "InLobbyMenu", inLobbyMenu, "StartHostButton", Make("StartHostButton", mainMenu), "StartGameButton", Make("StartGameButton", inLobbyMenu),
             "NoLobbyFoundPopUp", Add<TextMeshProUGUI>("NoLobbyFoundPopUp"));
-        Set<ChatManager>(Make("ChatManager", null, typeof(ChatManager)), "_messagesContainer", Make("Messages"), "Scrollbar", Add<Scrollbar>("Scrollbar"),
+        Set(Add<ChatManager>("ChatManager"), "_messagesContainer", Make("Messages"), "Scrollbar", Add<Scrollbar>("Scrollbar"),
             "_messageInputField", Add<TMP_InputField>("ChatInput"), "_messagePrefab", message,
             "_systemTextcolor", new Color32 { r = 255, g = 200, a = 255 }, "_playerTextcolor", new Color32 { r = 255, g = 255, b = 255, a = 255 });
-        Set<LobbyPlayersSpawners>(Make("LobbyPlayersSpawners", null, typeof(LobbyPlayersSpawners)), "playerPrefab", lobbyPlayer, "PlayersObjects", Make("PlayersObjects"),
+        Set(Add<LobbyPlayersSpawners>("LobbyPlayersSpawners"), "playerPrefab", lobbyPlayer, "PlayersObjects", Make("PlayersObjects"),
             "PlayersPositions", Enumerable.Range(0, 5).Select(i => { var t = Make("Position" + i).transform; t.position = new Vector3(i * 2 - 4, 0, 5); return t; }).ToArray());
     }
     else
     {
         Make("Main Camera").tag = "MainCamera";
-        Make("Back", null, typeof(scripto));
+        Add<scripto>("Back");
     }
 };
 
@@ -83,7 +84,7 @@ void Show(Transform t, string indent)
 void Run(string[] w)
 {
     var rest = string.Join(' ', w.Skip(w[0] == "steam" ? 3 : 2));
-    var other = w[0] is "steam" or "accept" ? SteamAccount.Others.GetValueOrDefault(w[1]) ?? (SteamAccount.Others[w[1]] = new SteamAccount { Name = w[1] }) : null;
+    var other = w[0] is "steam" or "accept" ? others.GetValueOrDefault(w[1]) ?? (others[w[1]] = new SteamAccount { Name = w[1] }) : null;
     switch (w[0] == "steam" ? w[2] : w[0])
     {
         case "click":
@@ -115,7 +116,7 @@ void Run(string[] w)
         case "invite": other.Invite(); break;
         case "start": other.StartGameServer(); break;
         case "accept": SteamAccount.Local.Accept(other); break;
-        default: Console.WriteLine("unknown command: " + string.Join(' ', w)); break;
+        default: Console.WriteLine("unknown command"); break;
     }
 }
 

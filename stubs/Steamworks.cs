@@ -48,7 +48,6 @@ public static class SteamMatchmaking
 public class SteamAccount
 {
     public static SteamAccount Local;
-    public static Dictionary<string, SteamAccount> Others = new();
     static ulong nextUser = 76561198000000001, nextLobby = 109775240000000001;
     public SteamId Id = nextUser++;
     public string Name;

@@ -18,11 +18,7 @@ namespace UnityEngine.EventSystems
 
 namespace TMPro
 {
-    public class TextMeshProUGUI : MonoBehaviour
-    {
-        public string text = "";
-        public Color32 color;
-    }
+    public class TextMeshProUGUI : MonoBehaviour { public string text = ""; public Color32 color; }
 
     public class TMP_InputField : MonoBehaviour { public string text = ""; }
 }

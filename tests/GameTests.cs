@@ -13,7 +13,7 @@ public class GameTests
         "\"Lobby has been created\" #FFC800\n    Message \"You joined the lobby\"")]
     [InlineData("join by id", "steam Bob host Fun;type LobbyIdInputField abc;click JoinLobbyWithId;type LobbyIdInputField 42;click JoinLobbyWithId;type LobbyIdInputField " + Lobby + ";click JoinLobbyWithId;show",
         Lobby + "\nNo lobby\n[Netcode] client started, connecting to " + Bob + "\nscene", "LobbyIDText \"" + Lobby, "owned by Bob, members Bob, Player\n")]
-    [InlineData("invite", "steam Bob host Fun;steam Bob invite;accept Bob;click CopyToClipboard;show", "\"Bob invited you to their lobby  \"", "connecting to " + Bob + "\n\nPlayerOne\n", "members Bob, Player\n")]
+    [InlineData("invite", "steam Bob host Fun;steam Bob invite;accept Bob;click CopyToClipboard;show", "\"Bob invited you to their lobby  \" #FFC800\n    Message \"You joined the lobby\" #FFC800\n    Message \" You are trying to connect to a lobby.\"", "connecting to " + Bob + "\n\nPlayerOne\n", "members Bob, Player\n")]
     [InlineData("browse", "steam Bob host Random Cool Lobby;steam Ann host Other;steam Cid host Random Cool Lobby;click GetLobbies;show", "lobby 109775240000000003\nRandom Cool Lobby\nRandom Cool Lobby\nscene")]
     [InlineData("copy id", Host + "click CopyToClipboard;show", "clipboard: " + Lobby)]
     [InlineData("leave", JoinBob + "click LeaveLobby;steam Bob say hi;wait 0.1;show", "shut down\nscene: MainMenu\n", "  MainMenu\n    LobbyIdInputField", "  Messages\n  Scrollbar", "no lobby\nnetwork: off")]
