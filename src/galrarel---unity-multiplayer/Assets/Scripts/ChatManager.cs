@@ -57,7 +57,7 @@ public class ChatManager : MonoBehaviour
         Scrollbar.value=0;
     }
 
-    void SendPlayerMessag(string msg,Friend friend)
+    void SendPlayerMessage(string msg,Friend friend)
     {
         GameObject message = Instantiate(_messagePrefab, _messagesContainer.transform);
         message.GetComponent<TextMeshProUGUI>().text = friend.Name + ": " + msg;
@@ -73,7 +73,7 @@ public class ChatManager : MonoBehaviour
 
     void OnGameMessageReceived(Lobby lobby, Friend friend, string msg)
     {
-        SendPlayerMessag(msg, friend); }
+        SendPlayerMessage(msg, friend); }
 
     void OnLobbyInvite(Friend friend, Lobby lobby)
     {
