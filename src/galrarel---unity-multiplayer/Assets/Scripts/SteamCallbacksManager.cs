@@ -117,8 +117,8 @@ public class SteamCallbacksManager : MonoBehaviour
     public async void JoinLobbyWithId() //handel not  joining the lobby
     {
        
-        if (!ulong.TryParse(LobbyIdInputField.text,out ulong lobby)) return;
-        LobbySaver.instance.CurrentLobby=  await SteamMatchmaking.JoinLobbyAsync(lobby);
+        if (!ulong.TryParse(LobbyIdInputField.text,out ulong lobbyId)) return;
+        LobbySaver.instance.CurrentLobby=  await SteamMatchmaking.JoinLobbyAsync(lobbyId);
         if (LobbySaver.instance.CurrentLobby == null)
         {
             Debug.Log("No lobby");
@@ -142,9 +142,9 @@ public class SteamCallbacksManager : MonoBehaviour
     public void CopyToClipboard()
     {  
 
-        foreach (Friend i in LobbySaver.instance.CurrentLobby?.Members)
+        foreach (Friend member in LobbySaver.instance.CurrentLobby?.Members)
         {
-            Debug.Log(LobbySaver.instance.CurrentLobby?.GetMemberData(i, "Name"));
+            Debug.Log(LobbySaver.instance.CurrentLobby?.GetMemberData(member, "Name"));
         }
         texteditor.text = LobbyIDText.text;
         texteditor.SelectAll();
