@@ -81,21 +81,21 @@ void Show(Transform t, string indent)
     for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), indent + "  ");
 }
 
-void Run(string[] w)
+void Run(string[] words)
 {
-    var rest = string.Join(' ', w.Skip(w[0] == "steam" ? 3 : 2));
-    var other = w[0] is "steam" or "accept" ? others.GetValueOrDefault(w[1]) ?? (others[w[1]] = new SteamAccount { Name = w[1] }) : null;
-    switch (w[0] == "steam" ? w[2] : w[0])
+    var rest = string.Join(' ', words.Skip(words[0] == "steam" ? 3 : 2));
+    var other = words[0] is "steam" or "accept" ? others.GetValueOrDefault(words[1]) ?? (others[words[1]] = new SteamAccount { Name = words[1] }) : null;
+    switch (words[0] == "steam" ? words[2] : words[0])
     {
         case "click":
-            var buttons = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.GetType().GetMethod(w[1]) != null);
-            Engine.Send(buttons.ElementAt(w.Length > 2 ? int.Parse(w[2]) - 1 : 0), w[1]);
+            var buttons = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.GetType().GetMethod(words[1]) != null);
+            Engine.Send(buttons.ElementAt(words.Length > 2 ? int.Parse(words[2]) - 1 : 0), words[1]);
             break;
-        case "type": Object.FindObjectsOfType<TMP_InputField>().First(f => f.gameObject.name == w[1]).text = rest; break;
-        case "key": Engine.pressed.Add(w[1]); break;
-        case "mouse": Engine.pressed.Add("Mouse" + w[1]); break;
-        case "axis": Engine.axes[w[1]] = float.Parse(w[2]); break;
-        case "wait": for (int i = 1; i < float.Parse(w[1]) * 60; i++) Engine.Frame(); break;
+        case "type": Object.FindObjectsOfType<TMP_InputField>().First(f => f.gameObject.name == words[1]).text = rest; break;
+        case "key": Engine.pressed.Add(words[1]); break;
+        case "mouse": Engine.pressed.Add("Mouse" + words[1]); break;
+        case "axis": Engine.axes[words[1]] = float.Parse(words[2]); break;
+        case "wait": for (int i = 1; i < float.Parse(words[1]) * 60; i++) Engine.Frame(); break;
         case "show":
             Console.WriteLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Engine.roots.ToList().ForEach(t => Show(t, "  "));
