@@ -6,7 +6,7 @@ public class GameTests
     const string Me = "76561198000000001", Bob = "76561198000000002", Lobby = "109775240000000001";
     const string Host = "click CreateLobby;", Play = Host + "click StartLobbyServer;", JoinBob = "steam Bob host Fun;type LobbyIdInputField " + Lobby + ";click JoinLobbyWithId;";
 
-    // A fresh game a job: the built example as its own process, fed the commands; it prints each expected text.
+    // A fresh game a row: the built example as its own process, fed the commands; it prints each expected text.
     [Theory]
     [InlineData("boot", "show", "scene: MainMenu\n  NetworkManager\n  LobbySaver\n  SceneLoaderManager\n  EventSystem\n  MainMenu\n    LobbyIdInputField []\n    StartHostButton\n  SteamCallbacksManager")]
     [InlineData("create lobby", Host + "click GetLobbies;show", "host started\nRandom Cool Lobby\n", "  EventSystem\n  InLobbyMenu\n    LobbyIDText \"" + Lobby,
@@ -32,12 +32,12 @@ public class GameTests
     [InlineData("back button", Play + "click pressed;show", "Me in network\nscene: MainMenu")]
     [InlineData("lobby game server", JoinBob + "steam Bob start;show",
         "Game started\n[Netcode] client started, connecting to " + Bob + "\n", "  EventSystem\n  SteamCallbacksManager\n")]
-    public void Job(string job, string commands, params string[] expected)
+    public void Plays(string name, string commands, params string[] expected)
     {
         var game = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true });
         game.StandardInput.Write(commands.Replace(';', '\n'));
         game.StandardInput.Close();
         var output = game.StandardOutput.ReadToEnd();
-        foreach (var text in expected) Assert.True(output.Contains(text), $"{job}: no \"{text}\" in\n{output}");
+        foreach (var text in expected) Assert.True(output.Contains(text), $"{name}: no \"{text}\" in\n{output}");
     }
 }
